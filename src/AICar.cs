@@ -189,7 +189,7 @@ public class AICar : MonoBehaviour {
 
 
     /// <summary>
-    /// Path distance from the AI forward to the target, counting laps through loope, or -1 when the
+    /// Path distance from the AI forward to the target, counting laps through lappe, or -1 when the
     /// target is behind and not on a later lap.
     /// </summary>
     public float GetDistanceToTarget() {
@@ -204,15 +204,15 @@ public class AICar : MonoBehaviour {
         int checkedPoint = aiClosestPoint;
 
         // A copy that counts wraps during the walk without changing the racer's lap count.
-        int loopeCopy = racer.loope;
+        int loopeCopy = racer.lappe;
 
         // player is behind + player lap count is not greater
-        if (playerClosestPoint < aiClosestPoint && targetRacer.loope <= racer.loope) {
+        if (playerClosestPoint < aiClosestPoint && targetRacer.lappe <= racer.lappe) {
 			return -1f;
 		}
 
         // player is ahead or (player is behind and player lap count is greater)
-        while ((checkedPoint < playerClosestPoint || loopeCopy < targetRacer.loope) && failsafer.Check()) {
+        while ((checkedPoint < playerClosestPoint || loopeCopy < targetRacer.lappe) && failsafer.Check()) {
             int nextPoint = (checkedPoint + 1) % path.Length;
 
             var current = path[checkedPoint];

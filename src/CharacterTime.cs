@@ -84,7 +84,7 @@ public class CharacterTime : MonoBehaviour, IResettable
 
     /// <summary>
     /// Each frame the previous curve factor is divided out before the new one is applied, so the
-    /// list ends unchanged. A curve value of 0 cannot be undone by dividing.
+    /// list ends unchanged.
     /// </summary>
     public IEnumerator PauseCoroutine(float pauseTime, AnimationCurve pauseCurve, bool global = false) {
         ModifierList multiplierList = global ? globalCharacterTimeMultiplier : characterTimeMultiplier;

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that can be put back as it was at the start.
+/// </summary>
+public interface IResettable
+{
+    void OnReset();
+}
