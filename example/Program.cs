@@ -93,7 +93,7 @@ while(UnityEngine.Object.FindObjectOfType<EndingController>() == null) {
     }
     if(pauseManager.paused.activeSelf != paused) {
         paused = pauseManager.paused.activeSelf;
-        Console.WriteLine(paused ? $"race: paused (time scale {Time.timeScale})" : "race: resumed");
+        Console.WriteLine(paused ? $"race: paused (time scale {Time.timeScale})" : $"race: resumed (cursor {Cursor.lockState})");
     }
     pauseManager.mixer.GetFloat("SFXVolume", out float volume);
     if(volume != shownVolume) {

@@ -160,8 +160,8 @@ public class AICar : MonoBehaviour {
         } while (moveDistance > 0 && failsafer.Check());
 
         // Converts the summed displacement for this step into a velocity that covers it in one
-        // physics tick.
-        rb.velocity = newMove / Time.fixedDeltaTime;
+        // physics tick, keeping the downward velocity built up to stick to the ground.
+        rb.velocity = newMove / Time.fixedDeltaTime + (rampCorrection ? new Vector3(0, rb.velocity.y, 0) : Vector3.zero);
     }
 
     /// <summary>
@@ -190,7 +190,7 @@ public class AICar : MonoBehaviour {
 
     /// <summary>
     /// Path distance from the AI forward to the target, counting laps through lappe, or -1 when the
-    /// target is behind and not on a later lap.
+    /// target is behind on the same lap or on an earlier lap.
     /// </summary>
     public float GetDistanceToTarget() {
         Failsafer failsafer = new Failsafer();
@@ -206,8 +206,8 @@ public class AICar : MonoBehaviour {
         // A copy that counts wraps during the walk without changing the racer's lap count.
         int loopeCopy = racer.lappe;
 
-        // player is behind + player lap count is not greater
-        if (playerClosestPoint < aiClosestPoint && targetRacer.lappe <= racer.lappe) {
+        // player is behind + player lap count is not greater, or player lap count is lower
+        if ((playerClosestPoint < aiClosestPoint && targetRacer.lappe <= racer.lappe) || targetRacer.lappe < racer.lappe) {
 			return -1f;
 		}
 

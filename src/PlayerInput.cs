@@ -14,7 +14,12 @@ public class PlayerInput : MonoBehaviour
         player = ReInput.players.GetPlayer(playerId);
         controller = GetComponent<CarController>();
 
-        // Locked while driving; OnDisable releases it for the pause menu.
+        // Locked while driving; OnDisable releases it for the pause menu and OnEnable locks it again.
+        Cursor.lockState = CursorLockMode.Locked;
+    }
+
+    void OnEnable()
+    {
         Cursor.lockState = CursorLockMode.Locked;
     }
 

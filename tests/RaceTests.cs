@@ -81,6 +81,11 @@ public class RaceTests : GameTest
         Assert.Equal(2, racer.lappe);
         Frames(60);
         Assert.InRange(rival.position.x, 5, 40);
+
+        rival.GetComponent<AICar>().rampCorrection = true;
+        rival.position += Vector3.up * 2;
+        Frames(30);
+        Assert.True(rival.position.y < 1);
     }
 
     [Fact]
@@ -96,6 +101,9 @@ public class RaceTests : GameTest
         Assert.Equal(-1, ai.GetDistanceToTarget());
         player.GetComponent<Racer>().lappe = 2;
         Assert.InRange(ai.GetDistanceToTarget(), lap - 5.5f, lap - 4.5f);
+        rival.GetComponent<Racer>().lappe = 3;
+        player.position = new Vector3(30, 0, 0);
+        Assert.Equal(-1, ai.GetDistanceToTarget());
     }
 
     [Fact]
