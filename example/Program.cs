@@ -83,8 +83,8 @@ while(UnityEngine.Object.FindObjectOfType<EndingController>() == null) {
             Console.WriteLine($"race: {(i == 0 ? "player" : "rival")} lap {shownLaps[i]}");
         }
     }
-    if(raceManager.coinCoint != coins) {
-        coins = raceManager.coinCoint;
+    if(raceManager.coinCount != coins) {
+        coins = raceManager.coinCount;
         Console.WriteLine($"race: coin taken, {coins} this race");
     }
     if(insult.isPlaying) {

@@ -25,11 +25,11 @@ public class Coin : MonoBehaviour
 
             // Why do we have 2 coin counters
             if(raceManager != null) {
-                raceManager.coinCoint++;
+                raceManager.coinCount++;
             }
 
             touched = true;
-            int raceCoins = raceManager != null ? raceManager.coinCoint : 0;
+            int raceCoins = raceManager != null ? raceManager.coinCount : 0;
             // The pitch grows linearly with collected coins. With a total of 13 of 26 and maxPitch
             // 1.5, the pitch is 1.25.
             audioSource.pitch = 1 + ((RaceManager.totalCoinCount + raceCoins) / (float)EndingController.COINS_IN_GAME) * (maxPitch - 1);

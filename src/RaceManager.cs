@@ -11,7 +11,7 @@ public class RaceManager : MonoBehaviour
     /// </summary>
     public static int totalCoinCount;
 
-    public int coinCoint;
+    public int coinCount;
 
     public Racer player;
     public SceneReference nextScene;
@@ -22,7 +22,7 @@ public class RaceManager : MonoBehaviour
 
     void OnLappeChanged(Racer racer) {
         if(racer.lappe > racer.maxLappe) {
-            totalCoinCount += coinCoint;
+            totalCoinCount += coinCount;
             SceneManager.LoadScene(nextScene.BuildIndex);
         }
     }

@@ -131,7 +131,7 @@ public class RaceTests : GameTest
         Frames(1);
         TouchTheFirstCoin();
         TouchTheFirstCoin();
-        Assert.Equal(1, Object.FindObjectOfType<RaceManager>().coinCoint);
+        Assert.Equal(1, Object.FindObjectOfType<RaceManager>().coinCount);
         Assert.Equal(RigidbodyConstraints.None, coin.GetComponent<Rigidbody>().constraints);
         Assert.Equal(1.25f, coin.GetComponent<AudioSource>().pitch, 4);
     }
