@@ -204,7 +204,7 @@ public class AICar : MonoBehaviour {
         int checkedPoint = aiClosestPoint;
 
         // A copy that counts wraps during the walk without changing the racer's lap count.
-        int loopeCopy = racer.lappe;
+        int lappeCopy = racer.lappe;
 
         // player is behind + player lap count is not greater, or player lap count is lower
         if ((playerClosestPoint < aiClosestPoint && targetRacer.lappe <= racer.lappe) || targetRacer.lappe < racer.lappe) {
@@ -212,7 +212,7 @@ public class AICar : MonoBehaviour {
 		}
 
         // player is ahead or (player is behind and player lap count is greater)
-        while ((checkedPoint < playerClosestPoint || loopeCopy < targetRacer.lappe) && failsafer.Check()) {
+        while ((checkedPoint < playerClosestPoint || lappeCopy < targetRacer.lappe) && failsafer.Check()) {
             int nextPoint = (checkedPoint + 1) % path.Length;
 
             var current = path[checkedPoint];
@@ -222,7 +222,7 @@ public class AICar : MonoBehaviour {
 
             // We have wrapped around the end of the path
             if (nextPoint < checkedPoint) {
-                loopeCopy++;
+                lappeCopy++;
             }
             checkedPoint = nextPoint;
 
