@@ -83,16 +83,14 @@ public class AICar : MonoBehaviour {
 
 
     void Update() {
-        var cheatScript = GetComponent<Racer>();
-
         if (Input.GetKeyDown(KeyCode.Alpha0)) {
-            cheatScript.lappe++;
-            cheatScript.OnLappeChanged?.Invoke(cheatScript);
-            Debug.Log($"enemy up {cheatScript.lappe}");
+            racer.lappe++;
+            racer.OnLappeChanged?.Invoke(racer);
+            Debug.Log($"enemy up {racer.lappe}");
         } else if(Input.GetKeyDown(KeyCode.Alpha9)) {
-            cheatScript.lappe--;
-            cheatScript.OnLappeChanged?.Invoke(cheatScript);
-            Debug.Log($"enemy down {cheatScript.lappe}");
+            racer.lappe--;
+            racer.OnLappeChanged?.Invoke(racer);
+            Debug.Log($"enemy down {racer.lappe}");
         }
     }
 

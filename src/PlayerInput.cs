@@ -37,13 +37,13 @@ public class PlayerInput : MonoBehaviour
         }
 
 
-        var cheatScript = GetComponent<Racer>();
+        var racer = GetComponent<Racer>();
         if (Input.GetKeyDown(KeyCode.Equals)) {
-            cheatScript.lappe++;
-            cheatScript.OnLappeChanged?.Invoke(cheatScript);
+            racer.lappe++;
+            racer.OnLappeChanged?.Invoke(racer);
         } else if(Input.GetKeyDown(KeyCode.Minus)) {
-            cheatScript.lappe--;
-            cheatScript.OnLappeChanged?.Invoke(cheatScript);
+            racer.lappe--;
+            racer.OnLappeChanged?.Invoke(racer);
         }
 
 
