@@ -135,13 +135,11 @@ public class CarController : MonoBehaviour
 
         zedRot = Mathf.Clamp(zedRot, -maxZedRot, maxZedRot);
 
-        Quaternion empty = theRB.rotation;
-        empty = empty * Quaternion.AngleAxis(zedRot * Time.deltaTime, Vector3.up);
         // Speed is capped after the forces are added, so the limit holds whatever force was
         // applied this tick.
         theRB.velocity = Vector3.ClampMagnitude(theRB.velocity, maxSpeed);
 
-        theRB.rotation = empty;
+        theRB.rotation = theRB.rotation * Quaternion.AngleAxis(zedRot * Time.deltaTime, Vector3.up);
     }
 
     public float GetZTilt() {
