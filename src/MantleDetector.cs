@@ -69,9 +69,7 @@ public class MantleDetector : MonoBehaviour
             return false;
         }
 
-        var midPoint = rayHit2.point;
-
-        endPoint = midPoint;
+        endPoint = rayHit2.point;
 
         var ledgePoint = rayHit.point;
         ledgePoint.y = rayHit2.point.y;
