@@ -72,7 +72,7 @@ public class EndingController : MonoBehaviour
         }
     }
 
-    void OnInDirectorComplete(PlayableDirector a) {
+    void OnInDirectorComplete(PlayableDirector director) {
         activateAfter.SetActive(true);
 
         if(RaceManager.totalCoinCount >= COINS_IN_GAME) {
@@ -80,11 +80,11 @@ public class EndingController : MonoBehaviour
         }
     }
 
-    void Play(PlayableDirector director, System.Action<PlayableDirector> OnComplete) {
+    void Play(PlayableDirector director, System.Action<PlayableDirector> onComplete) {
         currentDirector = director;
         // Handlers are added and never removed, so playing the same director twice would run both
         // callbacks.
-        director.stopped += OnComplete;
+        director.stopped += onComplete;
         director.Play();
     }
 
@@ -92,7 +92,7 @@ public class EndingController : MonoBehaviour
         Play(outDirector, OnOutDirectorComplete);
     }
 
-    void OnOutDirectorComplete(PlayableDirector a) {
+    void OnOutDirectorComplete(PlayableDirector director) {
         Application.Quit();
     }
 }
