@@ -125,11 +125,11 @@ public class AICar : MonoBehaviour {
         var pos = transform.position;
         var newMove = Vector3.zero;
         do {
-            var input = path[currentNode];
+            var waypoint = path[currentNode];
 
-            var d = input.position - pos;
+            var d = waypoint.position - pos;
 
-            pos = input.position;
+            pos = waypoint.position;
 
             if (rampCorrection) {
                 d.y = 0f;
@@ -153,7 +153,7 @@ public class AICar : MonoBehaviour {
 
             moveDistance -= fwd;
 
-            rb.MoveRotation(Quaternion.LookRotation(input.forward));
+            rb.MoveRotation(Quaternion.LookRotation(waypoint.forward));
 
         } while (moveDistance > 0 && failsafer.Check());
 
