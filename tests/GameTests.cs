@@ -56,8 +56,8 @@ public class GameTests : GameTest
     }
 
     [Theory]
-    [InlineData(true, 26, "instead, he found his real desire", true)]
-    [InlineData(false, 25, "he raced forever", false)]
+    [InlineData(true, EndingController.COINS_IN_GAME, "instead, he found his real desire", true)]
+    [InlineData(false, EndingController.COINS_IN_GAME - 1, "he raced forever", false)]
     public void EndingTellsTheRivalsFateAfterTheIntroAndQuitsAfterTheOutro(bool goodEnd, int coins, string rivalEnding, bool achievement) {
         DialogueLua.SetActorField("Rival", "Display Name", "Rex");
         DialogueLua.SetVariable("RivalDesire", "fame");
